@@ -150,9 +150,7 @@ public class StepControllerSceneComponent : SceneComponent
     private void StartNextStepEvent()
     {
         if (startNextStep != null) StopCoroutine(startNextStep);
-        // The bound is <= and not <, so stepIndex can equal the list count. StartNextStep then
-        // indexes iconDescriptionList with that value.
-        if (stepIndex <= iconDescriptionList.Count && startTime)
+        if (stepIndex < iconDescriptionList.Count && startTime)
         {
             startNextStep = StartCoroutine(StartNextStep());
         }
@@ -163,10 +161,11 @@ public class StepControllerSceneComponent : SceneComponent
         action = VisualizationExtensionManager.Instance.GetAction(stepIndex.ToString());
         VisualizationExtensionManager.Instance.GetAndStart(stepIndex.ToString());
         // Wait for this step's graph action to finish before the icon is highlighted and clicks
-        // count. clickCount is reset only after the wait, so clicks made during the action are
-        // discarded.
+        // count. clickCount and isClickRight are reset only after the wait, so clicks made during
+        // the action are discarded.
         yield return new WaitUntil(() => { return action.Status == ActionStatus.Finished; });
         clickCount = 0;
+        isClickRight = false;
         if (iconDescriptionList[stepIndex].iconIndex > 0)
         {
             ListenerFrameComponent.Instance.iconMenuControllerComponent.SetHighLightTask(GetEntity<Transform>(iconDescriptionList[stepIndex].iconIndex.ToString()).gameObject, true);

@@ -99,9 +99,7 @@ public class SubmitScore : BaseWindow
     }
     public void OnSubmitScore()
     {
-        float total = 0;
-        // This always submits step "0" with a score and total of 0.00, labelled 成绩提交. It does not
-        // read StepControllerSceneComponent's scores.
+        float total = ListenerFrameComponent.Instance.stepControllerSceneComponent.GetTotalScore();
         ListenerFrameComponent.Instance.cloudPlatformSceneComponent.ExpStep("0", total.ToString("F"), "成绩提交", total.ToString("F"));
     }
 

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace VallezaFramework;
+
+/// <summary>
+/// Marks a window whose UI bindings are generated.
+/// </summary>
+public class BaseWindowGenerateScripts : MonoBehaviour
+{
+}
