@@ -216,9 +216,9 @@ public class StepControllerSceneComponent : SceneComponent
         {
             totalScore += score;
         }
-        // A total of 99 or more is rounded up to 100. This covers float rounding in sums like 3 ×
+        // A total of 99.9 or more is rounded up to 100. This covers float rounding in sums like 3 ×
         // 33.33 = 99.99.
-        if (totalScore>=99)totalScore = 100;
+        if (totalScore>=99.9f)totalScore = 100;
         return totalScore;
     }
 
